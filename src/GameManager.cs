@@ -181,7 +181,7 @@ public class GameManager : MonoBehaviour
         {
             case ListeningState.DialCombination:
                 // Digits are only shown and dialed while the receiver is lifted.
-                if(sluchatko.state != fensavex.Sluchatko.State.BezSluchatka)
+                if(sluchatko.state != fensavex.Sluchatko.State.HangedUp)
                 {
                     ListenForCombination();
                 }
@@ -213,7 +213,7 @@ public class GameManager : MonoBehaviour
     public void RegisterCudlik(CudlikNumber cudlikNumber)
     {
         // With the receiver down every key only shows the not-picked-up message.
-        if(sluchatko.state == fensavex.Sluchatko.State.BezSluchatka)
+        if(sluchatko.state == fensavex.Sluchatko.State.HangedUp)
         {
             StartCoroutine(SluchatkoIsNotPickedUp());
             return;

@@ -1,0 +1,47 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// The engine stand-in's state is static: tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Drives a scene as the start does: load, frames, mouse and keys.</summary>
+static class Play
+{
+    public static void Load(string scene = "Booth")
+    {
+        Booth.Scenes.Register();
+        SceneManager.LoadScene(scene);
+    }
+
+    public static GameObject Find(string name) => GameObject.Find(name);
+
+    public static void Click(string name)
+    {
+        EngineHost.MouseDown(Find(name));
+        EngineHost.Step();
+        EngineHost.MouseUp();
+    }
+
+    /// <summary>Waits out the opening, lifts the handset and types the keys.</summary>
+    public static void LiftAndDial(string keys)
+    {
+        EngineHost.Run(11);
+        Click("Sluchatko");
+        EngineHost.Run(1);
+        Dial(keys);
+    }
+
+    public static void Dial(string keys)
+    {
+        foreach (char key in keys)
+        {
+            Click(key.ToString());
+            EngineHost.Run(0.3f);
+        }
+    }
+
+    public static string Displej => Find("Displej").GetComponent<TMPro.TextMeshPro>().text;
+
+    public static bool Playing(string name) => Find(name).GetComponent<FMODUnity.StudioEventEmitter>().IsPlaying();
+}
