@@ -98,7 +98,7 @@ namespace Booth
             sluchatko.magnetVpravo = Make("MagnetVpravo", 0.3f, 1.6f, -1.1f).transform;
             sluchatko.magnetVlevo.rotation = Quaternion.Euler(0, 0, 90);
             sluchatko.magnetVpravo.rotation = Quaternion.Euler(0, 0, -90);
-            sluchatko.waitTimeBeforeStartFloating = 0.5f;
+            sluchatko.waitTimeBeforeStartFloating = 1.5f;
             sluchatko.floatingRotationIntensity = 10;
             sluchatko.floatingIntensity = 0.02f;
             sluchatko.floatingFrequency = 2;

@@ -41,7 +41,11 @@ static class Play
         }
     }
 
-    public static string Displej => Find("Displej").GetComponent<TMPro.TextMeshPro>().text;
+    public static string DisplejText => Find("Displej").GetComponent<TMPro.TextMeshPro>().text;
+
+    public static float Alpha(string name) => Find(name).GetComponent<CanvasGroup>().alpha;
+
+    public static fensavex.Sluchatko Sluchatko => Find("Sluchatko").GetComponent<fensavex.Sluchatko>();
 
     public static bool Playing(string name) => Find(name).GetComponent<FMODUnity.StudioEventEmitter>().IsPlaying();
 }
