@@ -84,8 +84,8 @@ public class Papir : MonoBehaviour, IInteractable
         }
         else
         {
-            // StopCoroutine does not null the handle, so after a stop this never restarts the
-            // bobbing.
+            // Restarts the bobbing once a press has cleared the handle, around where the note was
+            // dropped.
             if(korutinka == null)
             {
                 korutinka = StartCoroutine(AnimatePapir());
@@ -164,6 +164,8 @@ public class Papir : MonoBehaviour, IInteractable
             if(korutinka != null)
             {
                 StopCoroutine(korutinka);
+                // Cleared so that after release DragThePapir starts the bobbing again.
+                korutinka = null;
 
             }
             transform.DOScale(new Vector3(squishAmount, squishAmount, squishAmount), 0.5f);

@@ -330,6 +330,24 @@ public class BoothTests
     }
 
     [Fact]
+    public void PapirBobsAgainAfterItIsDropped()
+    {
+        Load();
+        EngineHost.Run(11);
+        Transform papir = Find("Papir").transform;
+        EngineHost.MoveMouse(960, 540);
+        EngineHost.MouseDown(papir.gameObject);
+        EngineHost.Step();
+        EngineHost.MoveMouse(1000, 600);
+        EngineHost.Step();
+        EngineHost.MouseUp();
+        EngineHost.Step();
+        float y = papir.position.y;
+        EngineHost.Run(1);
+        Assert.NotEqual(y, papir.position.y, 3);
+    }
+
+    [Fact]
     public void CoinSlotMovesUpAndBackOnceAClick()
     {
         Load();
