@@ -5,9 +5,6 @@ using static Play;
 
 public class BoothTests
 {
-    static void Near(Vector3 expected, Vector3 actual, float tolerance = 0.01f) =>
-        Assert.True((expected - actual).magnitude <= tolerance, $"expected {expected}, got {actual}");
-
     [Fact]
     public void OpeningFadesLogoAndDemoThenMovesTheCameraIn()
     {

@@ -7,9 +7,6 @@ using static Play;
 
 public class PathTests
 {
-    static void Near(Vector3 expected, Vector3 actual, float tolerance = 0.01f) =>
-        Assert.True((expected - actual).magnitude <= tolerance, $"expected {expected}, got {actual}");
-
     static VertexPath PathOf(string name) => Find(name).GetComponent<PathCreator>().path;
 
     [Fact]

@@ -43,6 +43,9 @@ static class Play
 
     public static string DisplejText => Find("Displej").GetComponent<TMPro.TextMeshPro>().text;
 
+    public static void Near(Vector3 expected, Vector3 actual, float tolerance = 0.01f) =>
+        Assert.True((expected - actual).magnitude <= tolerance, $"expected {expected}, got {actual}");
+
     public static float Alpha(string name) => Find(name).GetComponent<CanvasGroup>().alpha;
 
     public static fensavex.Sluchatko Sluchatko => Find("Sluchatko").GetComponent<fensavex.Sluchatko>();
