@@ -144,8 +144,7 @@ public class BoothTests
         EngineHost.Run(8);
         Assert.Equal(0, Alpha("Blackscreen"), 2);
 
-        Click("Sluchatko");
-        EngineHost.Run(1);
+        Lift();
         Dial("987654321");
         EngineHost.Run(3.5f);
         Assert.Equal("Vyber si", DisplejText);
@@ -169,8 +168,7 @@ public class BoothTests
         EngineHost.Press(KeyCode.M);
         EngineHost.Step();
         Assert.Equal(GameManager.Den.Streda, GameManager.Instance.day);
-        Click("Sluchatko");
-        EngineHost.Run(1);
+        Lift();
         Dial("555555555");
         EngineHost.Run(3.5f);
         Assert.Equal("Sbohem.", DisplejText);
@@ -241,8 +239,7 @@ public class BoothTests
     {
         Load();
         EngineHost.Run(11);
-        Click("Sluchatko");
-        EngineHost.Run(1);
+        Lift();
         Transform selection = Find("1").transform.GetChild(0);
         EngineHost.Hover(Find("1"));
         EngineHost.Run(0.3f);

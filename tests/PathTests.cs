@@ -15,8 +15,7 @@ public class PathTests
         Load();
         EngineHost.MoveMouse(960, 540);
         EngineHost.Run(11);
-        Click("Sluchatko");
-        EngineHost.Run(1);
+        Lift();
         VertexPath path = PathOf("Kabel");
         Near(Find("Telefon").transform.position, path.GetPoint(0));
         Near(Find("Sluchatko").transform.position, path.GetPoint(path.NumPoints - 1));

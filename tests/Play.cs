@@ -27,9 +27,15 @@ static class Play
     public static void LiftAndDial(string keys)
     {
         EngineHost.Run(11);
+        Lift();
+        Dial(keys);
+    }
+
+    /// <summary>Clicks the handset on its cradle and waits until it floats.</summary>
+    public static void Lift()
+    {
         Click("Sluchatko");
         EngineHost.Run(1);
-        Dial(keys);
     }
 
     public static void Dial(string keys)
