@@ -42,8 +42,8 @@ public class FlickeringLight : MonoBehaviour
     /// </summary>
     public void Reset()
     {
-        // Only valid after Start, because the queue is created there.
-        smoothQueue.Clear();
+        // The editor sends Reset before Start has created the queue.
+        smoothQueue?.Clear();
         lastSum = 0;
     }
 
@@ -74,6 +74,12 @@ public class FlickeringLight : MonoBehaviour
             yield return null;
         }
 
+        flickering = false;
+    }
+
+    private void OnDisable()
+    {
+        // Deactivating stops the burst before it clears the flag, so it is cleared here.
         flickering = false;
     }
     

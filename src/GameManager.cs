@@ -284,22 +284,22 @@ public class GameManager : MonoBehaviour
             StartCoroutine(LowCredit());
         }
 
-        // Only one waiting coroutine per kind is kept; a restart stops the old one so two waits
-        // never race on the same press.
+        // Only one waiting coroutine is kept; a new event stops the old one of any kind so two
+        // waits never race on the same press.
+        if(c0 != null) StopCoroutine(c0);
+        if(c1 != null) StopCoroutine(c1);
+        if( c2 != null) StopCoroutine(c2);
         if (activeEvent.hasVolby && activeEvent.choiceDoesNotMatter)
         {
-            if(c0 != null) StopCoroutine(c0);
             c0 = StartCoroutine(WaitForAnyCudlik());
         }
         else if(activeEvent.hasVolby && !activeEvent.choiceDoesNotMatter)
         {
 
-            if(c1 != null) StopCoroutine(c1);
             c1 = StartCoroutine(WaitForExactCudlik());
         }
         else if(activeEvent != null)
         {
-            if( c2 != null) StopCoroutine(c2);
             c2 = StartCoroutine(WaitForTheEndOfThisEvent());
         }
     }
@@ -429,9 +429,10 @@ public class GameManager : MonoBehaviour
     private void RestartCurrentEvent()
     {
         CancleAllEvents();
-        // Per the upcomingID tooltip, choice events store their own ID there, so both branches
-        // replay the event; otherwise the upcoming event starts instead.
-        if(activeEvent.hasVolby && activeEvent.choiceDoesNotMatter)
+        // Plain events and those whose choice does not matter replay by their own ID. Per the
+        // upcomingID tooltip, choice events store their own ID there, so both branches replay the
+        // event.
+        if(!activeEvent.hasVolby || activeEvent.choiceDoesNotMatter)
         {
             TriggerEvent(activeEvent.ID);
         }
@@ -528,6 +529,11 @@ public class GameManager : MonoBehaviour
         bool combinationFound = false;
         foreach (DialCombination item in DialCombinations)
         {
+            // Another day's number is not dialable today; it has no event in CurrentDayEvents.
+            if (!item.activeAllTheTime && item.activeDay != day)
+            {
+                continue;
+            }
             bool everythingMatches = true;
             // Compares every position; numberCombination longer than nine would index past the
             // pressed digits.
@@ -589,6 +595,8 @@ public class GameManager : MonoBehaviour
         // EndTheDay in a waiting coroutine runs.
         StopAllCoroutines();
         DeleteCurrentCombination();
+        // Dialing cut short above would otherwise block the keypad for good.
+        dialing = false;
         days.AdvanceTheDay(day);
         sluchatko.ResetSluchatko();
         gameManagerState = ListeningState.DialCombination;

@@ -1,6 +1,7 @@
 using UnityEngine;
 using PathCreation;
 
+[ExecuteInEditMode]
 public class KabelAutoEndPoints : MonoBehaviour
 {
     public Transform origin;

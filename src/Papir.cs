@@ -94,10 +94,11 @@ public class Papir : MonoBehaviour, IInteractable
         }
     }
     private Vector3 velocity = Vector3.zero;
+    private Vector3 velocityY = Vector3.zero;
 
     /// <summary>
-    /// Each axis is checked separately; all share one velocity, so SmoothDamp on two axes in one
-    /// frame interferes.
+    /// Each axis is checked separately, with its own velocity, so SmoothDamp on two axes in one
+    /// frame does not interfere.
     /// </summary>
     private void CheckPapirPosition()
     {
@@ -131,7 +132,7 @@ public class Papir : MonoBehaviour, IInteractable
                 StopCoroutine(korutinka);
             }
             Vector3 limit = new Vector3(transform.position.x, yMovementLimit.y, transform.position.z); 
-            transform.position = Vector3.SmoothDamp(transform.position, limit, ref velocity, easingTime);
+            transform.position = Vector3.SmoothDamp(transform.position, limit, ref velocityY, easingTime);
         }
         if(transform.position.y < yMovementLimit.x)
         {
@@ -141,7 +142,7 @@ public class Papir : MonoBehaviour, IInteractable
                 StopCoroutine(korutinka);
             }
             Vector3 limit = new Vector3(transform.position.x, yMovementLimit.x, transform.position.z); 
-            transform.position = Vector3.SmoothDamp(transform.position, limit, ref velocity, easingTime);
+            transform.position = Vector3.SmoothDamp(transform.position, limit, ref velocityY, easingTime);
         }
     }
 
@@ -154,7 +155,12 @@ public class Papir : MonoBehaviour, IInteractable
 
     public void OnMouseExit()
     {
-
+        // Cleared so that DragThePapir starts the bobbing paused on enter again.
+        if(korutinka != null)
+        {
+            StopCoroutine(korutinka);
+            korutinka = null;
+        }
     }
 
     public void OnMouseDown()

@@ -58,6 +58,18 @@ public class BoothTests
         Click("Sluchatko");
         EngineHost.Run(1);
         Assert.Equal(fensavex.Sluchatko.State.Floating, Sluchatko.state);
+
+        // Released in the frame it crosses the limit: the ear's float, not the floating one.
+        EngineHost.MoveMouse(960, 540);
+        EngineHost.MouseDown(Find("Sluchatko"));
+        EngineHost.Step();
+        EngineHost.MoveMouse(1800, 540);
+        EngineHost.Step();
+        EngineHost.MouseUp();
+        EngineHost.Run(3);
+        Transform magnet = Find("MagnetVpravo").transform;
+        Near(magnet.position, Find("Sluchatko").transform.position, 0.006f);
+        Near(magnet.rotation * Vector3.up, Find("Sluchatko").transform.rotation * Vector3.up);
     }
 
     [Fact]
@@ -98,6 +110,10 @@ public class BoothTests
         EngineHost.Run(4);
         Assert.Equal("Po 14. 12.", DisplejText);
         Assert.False(Playing("DeadEndSound"));
+
+        Dial("987654321");
+        EngineHost.Run(3);
+        Assert.Equal("Cislo neexistuje", DisplejText);
     }
 
     [Fact]
@@ -108,7 +124,10 @@ public class BoothTests
         EngineHost.Run(3.5f);
         Assert.Equal("Halo?", DisplejText);
         Assert.True(Playing("Udalost1"));
-        EngineHost.Run(4.5f);
+        Click("0");
+        EngineHost.Run(3.5f);
+        Assert.Equal("Halo?", DisplejText);
+        EngineHost.Run(1.5f);
         Assert.Equal("1 = ano, 2 = ne", DisplejText);
         Assert.True(Playing("Udalost2"));
 
@@ -204,12 +223,15 @@ public class BoothTests
     public void KeysEndTheDayFadeReloadAndQuit()
     {
         Load();
-        EngineHost.Run(11);
+        LiftAndDial("123456789");
         EngineHost.Press(KeyCode.M);
         EngineHost.Step();
         Assert.Equal("Ut 15. 12.", DisplejText);
         Assert.True(Find("Den2").activeSelf);
         EngineHost.Run(8);
+        Lift();
+        Dial("1");
+        Assert.Equal("1 ", DisplejText);
 
         EngineHost.Press(KeyCode.O);
         EngineHost.Run(2);
@@ -339,6 +361,17 @@ public class BoothTests
         float y = papir.position.y;
         EngineHost.Run(1);
         Assert.NotEqual(y, papir.position.y, 3);
+
+        // Hovering pauses the bobbing; leaving starts it again.
+        EngineHost.Hover(null);
+        EngineHost.Step();
+        EngineHost.Hover(papir.gameObject);
+        EngineHost.Step();
+        EngineHost.Hover(null);
+        EngineHost.Step();
+        y = papir.position.y;
+        EngineHost.Run(1);
+        Assert.NotEqual(y, papir.position.y, 3);
     }
 
     [Fact]
@@ -385,6 +418,19 @@ public class BoothTests
         float after = light.intensity;
         EngineHost.Step();
         if (!flicker.flickering) Assert.Equal(after, light.intensity);
+
+        for (int i = 0; i < 2000 && !flicker.flickering; i++) EngineHost.Step();
+        light.gameObject.SetActive(false);
+        EngineHost.Step();
+        light.gameObject.SetActive(true);
+        float stopped = light.intensity;
+        bool again = false;
+        for (int i = 0; i < 2000 && !again; i++)
+        {
+            EngineHost.Step();
+            again = light.intensity != stopped;
+        }
+        Assert.True(again, "bursts start again after the light was deactivated mid-burst");
     }
 
     [Fact]

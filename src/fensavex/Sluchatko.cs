@@ -87,9 +87,15 @@ namespace fensavex
         {
             transform.position = Vector3.SmoothDamp(transform.position, magnet.position, ref velocity, easingTime);
             // The rotation tween starts once per ear visit; starting it every frame would keep
-            // restarting it.
+            // restarting it. The float still running from the floating state ends here too, so
+            // the ear's own float starts.
             if (!rotatingAlready)
             {
+                if (floatingCoroutine != null)
+                {
+                    StopCoroutine(floatingCoroutine);
+                    floatingCoroutine = null;
+                }
                 transform.DOLocalRotate(magnet.rotation.eulerAngles, easingTime, RotateMode.FastBeyond360);
                 rotatingAlready = true;
             }
@@ -270,8 +276,9 @@ namespace fensavex
         private void DoneMoving()
         {
             // The state turns Floating only when the tween ends; until then Update keeps running
-            // the previous state.
+            // the previous state. The float stopped on lifting is let go, so a new one starts.
             state = State.Floating;
+            floatingCoroutine = null;
             isDragging = false;
             moving = false;
         }
