@@ -60,10 +60,10 @@ public static class CylinderGenerator
                 var v = ((float)indY / resolutionU) * 2 * Mathf.PI;
 
                 // The offset length is thickness, so the tube's diameter is twice thickness.
-                var cosV = Mathf.Sin(v) * thickness;
-                var sinV = Mathf.Cos(v) * thickness;
+                var sinV = Mathf.Sin(v) * thickness;
+                var cosV = Mathf.Cos(v) * thickness;
 
-                var radiusPoint = normal * cosV + binormal * sinV;
+                var radiusPoint = normal * sinV + binormal * cosV;
 
                 var vertex = radiusPoint + centerPoint;
 
@@ -71,9 +71,8 @@ public static class CylinderGenerator
 
                 //zabezpeceie normalnej sirky textury
                 float x = ((float)indY) / (resolutionU - 1);
-                float y = u;
                 // x reaches 1 on the last vertex of a ring. With resolutionU 10 it steps by 1/9.
-                texCoord.Add(new Vector2(x, y));
+                texCoord.Add(new Vector2(x, u));
 
                 // vypocet vrcholov v ramci cylindra
                 if (indX < lengthX - 1)
@@ -150,15 +149,14 @@ public static class CylinderGenerator
 
             }
 
-            Vector3 normal, dir;                      //vypocet normaly v danom bode
+            Vector3 normal;                      //vypocet normaly v danom bode
 
             if (index == 0)
             {
                 // The start reference is up, or -forward when the tangent is within 60° of up, so
                 // the cross product below never nears zero length.
                 lastNormal = Vector3.Dot(tgx, Vector3.up) > 0.5f ? -Vector3.forward : Vector3.up;
-                dir = Vector3.Cross(lastNormal, tgx);
-                normal = dir.normalized;
+                normal = Vector3.Cross(lastNormal, tgx).normalized;
             }
 
             else
@@ -179,8 +177,7 @@ public static class CylinderGenerator
                 // it.
                 var normalLast2 = rLastNormal - v2 * 2 / c2 * Vector3.Dot(v2, rLastNormal);
 
-                dir = Vector3.Cross(normalLast2, tgx);
-                normal = dir.normalized;
+                normal = Vector3.Cross(normalLast2, tgx).normalized;
 
                 // Keeps the carried reference, not the output normal, for the next point.
                 lastNormal = normalLast2;
