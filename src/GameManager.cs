@@ -205,9 +205,9 @@ public class GameManager : MonoBehaviour
         }
     }
 
-    Coroutine c0;
-    Coroutine c1;
-    Coroutine c2;
+    Coroutine anyCudlikCoroutine;
+    Coroutine exactCudlikCoroutine;
+    Coroutine endOfEventCoroutine;
     Coroutine interactionCoroutine;
 
     public void RegisterCudlik(CudlikNumber cudlikNumber)
@@ -286,21 +286,21 @@ public class GameManager : MonoBehaviour
 
         // Only one waiting coroutine is kept; a new event stops the old one of any kind so two
         // waits never race on the same press.
-        if(c0 != null) StopCoroutine(c0);
-        if(c1 != null) StopCoroutine(c1);
-        if( c2 != null) StopCoroutine(c2);
+        if(anyCudlikCoroutine != null) StopCoroutine(anyCudlikCoroutine);
+        if(exactCudlikCoroutine != null) StopCoroutine(exactCudlikCoroutine);
+        if( endOfEventCoroutine != null) StopCoroutine(endOfEventCoroutine);
         if (activeEvent.hasVolby && activeEvent.choiceDoesNotMatter)
         {
-            c0 = StartCoroutine(WaitForAnyCudlik());
+            anyCudlikCoroutine = StartCoroutine(WaitForAnyCudlik());
         }
         else if(activeEvent.hasVolby && !activeEvent.choiceDoesNotMatter)
         {
 
-            c1 = StartCoroutine(WaitForExactCudlik());
+            exactCudlikCoroutine = StartCoroutine(WaitForExactCudlik());
         }
         else if(activeEvent != null)
         {
-            c2 = StartCoroutine(WaitForTheEndOfThisEvent());
+            endOfEventCoroutine = StartCoroutine(WaitForTheEndOfThisEvent());
         }
     }
 
@@ -338,7 +338,7 @@ public class GameManager : MonoBehaviour
         if (activeEvent.endsTheDay)
         {
             EndTheDay();
-            StopCoroutine(c0);
+            StopCoroutine(anyCudlikCoroutine);
             yield break;
         }
 
@@ -384,7 +384,7 @@ public class GameManager : MonoBehaviour
         if (activeEvent.endsTheDay)
         {
             EndTheDay();
-            StopCoroutine(c1);
+            StopCoroutine(exactCudlikCoroutine);
             yield break;
         }
 
@@ -411,7 +411,7 @@ public class GameManager : MonoBehaviour
         if (activeEvent.endsTheDay)
         {
             EndTheDay();
-            StopCoroutine(c2);
+            StopCoroutine(endOfEventCoroutine);
             yield break;
         }
             
