@@ -26,11 +26,10 @@ public class CameraMovement : MonoBehaviour
         // Bobbing pauses during the move-in and resumes only when the tween completes.
         movingUpDown = false;
 
-        var pos = originalPosition;
         var fromPos = new Vector3(transform.position.x, transform.position.y, transform.position.z - moveInDistance);
         transform.position = fromPos;
 
-        transform.DOMove(pos, moveInTime).onComplete += MoveUpDownAgain;
+        transform.DOMove(originalPosition, moveInTime).onComplete += MoveUpDownAgain;
     }
 
     void MoveUpDown()

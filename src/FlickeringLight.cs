@@ -103,6 +103,6 @@ public class FlickeringLight : MonoBehaviour
         lastSum += newVal;
 
         // Calculate new smoothed average
-        flickerLight.intensity = lastSum / (float)smoothQueue.Count;
+        flickerLight.intensity = lastSum / smoothQueue.Count;
     }
 }

@@ -80,7 +80,7 @@ public class PhoneEvent : MonoBehaviour
         // FMOD reports length in milliseconds; e.g. 4500 becomes 4.5 seconds.
         audioEmmiter.EventDescription.getLength(out length);
 
-        float sampleLength = (float)length;
+        float sampleLength = length;
         sampleLength /= 1000;
         Debug.Log("Audio length = " + sampleLength);
 
