@@ -420,6 +420,7 @@ public class BoothTests
         if (!flicker.flickering) Assert.Equal(after, light.intensity);
 
         for (int i = 0; i < 2000 && !flicker.flickering; i++) EngineHost.Step();
+        Assert.True(flicker.flickering);
         light.gameObject.SetActive(false);
         EngineHost.Step();
         light.gameObject.SetActive(true);
